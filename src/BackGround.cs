@@ -34,13 +34,13 @@ namespace FishRacer
                         switch ( GamePtr.rand.Next( 2 ) )
                         {
                             case 0:
-                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-1--01" );
+                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-1--01" );
                                 break;
                             case 1:
-                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-1--02" );
+                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-1--02" );
                                 break;
                             case 2:
-                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-1--03" );
+                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-1--03" );
                                 break;
                         }
                     }
@@ -50,13 +50,13 @@ namespace FishRacer
                         switch ( GamePtr.rand.Next( 2 ) )
                         {
                             case 0:
-                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-2--01" );
+                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-2--01" );
                                 break;
                             case 1:
-                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-2--02" );
+                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-2--02" );
                                 break;
                             case 2:
-                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-3--03" );
+                                sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-3--03" );
                                 break;
                         }
                     }
@@ -66,13 +66,13 @@ namespace FishRacer
                     switch ( GamePtr.rand.Next( 2 ) )
                     {
                         case 0:
-                            sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-3--01" );
+                            sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-3--01" );
                             break;
                         case 1:
-                            sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-3--02" );
+                            sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-3--02" );
                             break;
                         case 2:
-                            sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\land-layer-3--03" );
+                            sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\land-layer-3--03" );
                             break;
                     }
                 }
@@ -85,19 +85,19 @@ namespace FishRacer
                 switch ( GamePtr.rand.Next( 4 ) )
                 {
                     case 0:
-                        sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\seaweed" );
+                        sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\seaweed" );
                         break;
 
                     case 1:
-                        sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\ruin" );
+                        sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\ruin" );
                         break;
 
                     case 2:
-                        sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\sponge" );
+                        sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\sponge" );
                         break;
 
                     case 3:
-                        sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackGroundSprites\coral_01" );
+                        sprite = GamePtr.Content.Load<Texture2D>( @"Sprites\BackgroundSprites\coral_01" );
                         break;
                 }
             }

@@ -114,13 +114,14 @@ namespace FishRacer
         {
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
+            graphics.ApplyChanges();
 
             // Create a new SpriteBatch, which can be used to draw textures.
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
             SplashScreen = Content.Load<Texture2D>("Sprites\\loading");
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
             spriteBatch.Draw(SplashScreen, Vector2.Zero, null, Color.White, 0.0f, Vector2.Zero, 1.0f, SpriteEffects.None, 0.51f);
             spriteBatch.End();
 
@@ -230,7 +231,7 @@ namespace FishRacer
             Content.Load<Texture2D>("Sprites\\spikes_behind_fish");
             Content.Load<Texture2D>("Sprites\\spikes_infront_of_fish");
 
-            Content.Load<Texture2D>("Sprites\\Powerups\\BIG-fish");
+            Content.Load<Texture2D>("Sprites\\Powerups\\BIG-Fish");
             Content.Load<Texture2D>("Sprites\\Powerups\\spikes");
             Content.Load<Texture2D>("Sprites\\Powerups\\starfish-repelent");
             Content.Load<Texture2D>("Sprites\\Powerups\\time-bomb");
@@ -701,7 +702,7 @@ namespace FishRacer
         {
             GraphicsDevice.Clear(Color.CornflowerBlue);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.FrontToBack, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
             if (GameState != 'L')
             {
                 if (GameState != 'N' && GameState != 'S')

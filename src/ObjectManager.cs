@@ -191,13 +191,12 @@ namespace FishRacer
                     int PlayerCount = 0;
                     foreach (Fish Player in PlayerList)
                     {
-                        PlayerCount++;
+                        if (Player.PlayerID != 9999)
+                            PlayerCount++;
                     }
-                    // PlayerCount is always the size of PlayerList, which Init fills with eight
-                    // fish, so it is 8 here. At speed -2 this is Next(4-1)=Next(3), about one in
-                    // three. At speed -10 it is Next(12-8-5)=Next(-1), and Random.Next throws
-                    // ArgumentOutOfRangeException for a negative bound, so the starfish roll stays
-                    // valid only while 12 - PlayerCount + (int)(SwimSpeed.X*0.5f) is above zero.
+                    // PlayerCount counts the fish in the race, 2 to 4; the menu fish left out
+                    // carry ID 9999. With four fish, at speed -2 this is Next(12-4-1)=Next(7), and
+                    // at speed -10 it is Next(12-4-5)=Next(3), so the bound stays above zero.
                     if (GamePtr.rand.Next(12 - PlayerCount + (int)(SwimSpeed.X * 0.5f)) == 0)
                     {
                         GameObject Object;
@@ -268,11 +267,10 @@ namespace FishRacer
                 {
                     LinkedListNode<GameObject> Temp = Node;
                     Node = Node.Next;
-                    // Only objects with a nonzero radius count against ObstacleCount. SpawnObject
-                    // increments the count for everything it adds, so the decrement here stays in
-                    // step only while spawned obstacles have a nonzero radius and starfish,
-                    // powerups and bubbles have zero.
-                    if (Temp.Value.radius != 0)
+                    // Only obstacles, the objects with radius 0, count against ObstacleCount, as
+                    // SpawnObject counts each obstacle it adds; starfish, powerups and bubbles
+                    // have a nonzero radius.
+                    if (Temp.Value.radius == 0)
                         ObstacleCount--;
                     ObjectList.Remove(Temp);
                 }

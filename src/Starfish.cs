@@ -84,7 +84,7 @@ namespace FishRacer
                             int rand = GamePtr.rand.Next( 6 );
                             SoundEffect Sound = GamePtr.Content.Load<SoundEffect>( "Sounds\\StarAttack_" + rand );
                             if ( rand != 4 )
-                                Sound.Play( 0.8f );
+                                Sound.Play( 0.8f, 0f, 0f );
                             else
                                 Sound.Play();
                         }
