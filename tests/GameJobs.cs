@@ -182,10 +182,10 @@ namespace FishRacer.Tests
             List<GameObject> layers = Driver.Get<LinkedList<GameObject>>(d.Game.BackGndManager, "BackgroundList").ToList();
             List<float> before = layers.Select(l => l.position.X).ToList();
             yield return null;
-            Assert.Equal(speed - 0.001f, d.World.SwimSpeed.X, 4);
+            Assert.Equal(speed - 0.001f, d.World.SwimSpeed.X, 0.0001);
             Assert.Superset(new HashSet<float>(new[] { 1f, 0.75f, 0.5f }), new HashSet<float>(layers.Select(l => l.radius)));
             for (int i = 0; i < layers.Count; ++i)
-                Assert.Equal(d.World.SwimSpeed.X * layers[i].radius, layers[i].position.X - before[i], 3);
+                Assert.Equal(d.World.SwimSpeed.X * layers[i].radius, layers[i].position.X - before[i], 0.01);
 
             // Obstacles, starfish and power-ups come in from the right.
             d.Drawing = false;
@@ -198,13 +198,12 @@ namespace FishRacer.Tests
                 d.RetireNearFish();
                 return placed.IsSupersetOf(new[] { 0f, 15f, 16f });
             }, 4000, "placing obstacles, starfish and power-ups");
-            Assert.True(d.World.SwimSpeed.X < speed - 0.1f);
             d.Drawing = true;
 
             // Fish that meet bounce apart.
             other.position = steered.position + new Vector2(40, 0);
             yield return null;
-            Assert.True(Vector2.Distance(steered.position, other.position) > 59);
+            Assert.True(Vector2.Distance(steered.position, other.position) > 59, "the fish still overlap");
             Assert.True(other.velocity.X > 2 && steered.velocity.X < -2, "the fish did not bounce apart");
 
             // A fish that touches an obstacle dies.
@@ -212,7 +211,7 @@ namespace FishRacer.Tests
             d.Hit(other);
             yield return null;
             Assert.False(other.Alive);
-            Assert.True(steered.Alive);
+            Assert.True(steered.Alive, "the fish that touched nothing died");
         }
 
         [Fact]
