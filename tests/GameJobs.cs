@@ -164,6 +164,7 @@ namespace FishRacer.Tests
         static IEnumerable<object> Race(Driver d)
         {
             yield return d.RaceOfTwo();
+            d.Seed(1);
             Fish steered = d.Fish[2], other = d.Fish[1];
 
             // The stick steers the fish, and the screen's edge holds it.
@@ -198,6 +199,7 @@ namespace FishRacer.Tests
                 d.RetireNearFish();
                 return placed.IsSupersetOf(new[] { 0f, 15f, 16f });
             }, 4000, "placing obstacles, starfish and power-ups");
+            Assert.True(steered.Alive && other.Alive, "a fish died in the race");
             d.Drawing = true;
 
             // Fish that meet bounce apart.
