@@ -50,12 +50,12 @@ namespace FishRacer.Tests
             start.ArgumentList.Add(scenario.Method.Name);
             using (Process child = Process.Start(start))
             {
+                var output = child.StandardOutput.ReadToEndAsync();
                 var error = child.StandardError.ReadToEndAsync();
-                string output = child.StandardOutput.ReadToEnd();
-                bool ended = child.WaitForExit(600000);
+                bool ended = child.WaitForExit(180000);
                 if (!ended)
                     child.Kill(true);
-                Assert.True(ended && child.ExitCode == 0, scenario.Method.Name + " failed:\n" + output + error.Result);
+                Assert.True(ended && child.ExitCode == 0, scenario.Method.Name + (ended ? " failed:\n" : " did not end in 3 minutes:\n") + output.Result + error.Result);
             }
         }
 
@@ -134,6 +134,7 @@ namespace FishRacer.Tests
             return Pads[i];
         }
 
+        /// <summary>MonoGame's list of the keys held, which the window's key events fill.</summary>
         static List<Keys> KeysDown
         {
             get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
@@ -176,7 +177,7 @@ namespace FishRacer.Tests
 
         public IEnumerable<object> UntilState(char state, int updates)
         {
-            return Until(() => Game.GameState == state, updates, "in state " + state + " (it is " + Game.GameState + ")");
+            return Until(() => Game.GameState == state, updates, "in state " + state);
         }
 
         /// <summary>Fails unless the game quits within a few updates.</summary>
