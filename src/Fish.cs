@@ -275,8 +275,8 @@ namespace FishRacer
                                 Rectangle MYCOLLISIONSQUARE = new Rectangle((int)vv.X, (int)vv.Y, 1, 1);
                                 b.sprite.GetData<uint>(0, MYCOLLISIONSQUARE, mydata, 0, 1);
                                 // The mask keeps only the alpha byte, shifted high. Any texel with
-                                // alpha above zero counts as solid and kills the fish.
-                                if ((mydata[0] & 0xFF000000) > 0x32)
+                                // alpha above zero counts as solid and kills the fish, once.
+                                if (Alive && (mydata[0] & 0xFF000000) > 0x32)
                                 {
                                     Alive = false;
                                     EndPower();

@@ -116,7 +116,9 @@ namespace FishRacer
             graphics.PreferredBackBufferHeight = 720;
             graphics.ApplyChanges();
 
-            // Create a new SpriteBatch, which can be used to draw textures.
+            // Create a new SpriteBatch, which can be used to draw textures. The one LoadContent
+            // made is disposed first.
+            spriteBatch.Dispose();
             spriteBatch = new SpriteBatch(GraphicsDevice);
 
             SplashScreen = Content.Load<Texture2D>("Sprites\\loading");
@@ -509,15 +511,14 @@ namespace FishRacer
                                 PauseInputTimer = 30;
                             }
 
-                            // Escape appears in both the open and the confirm sets. The debounce
-                            // check at the end is what keeps a single key hold from doing both at
-                            // once.
+                            // Escape only opens the prompt, as Back does; Ctrl confirms it, as A
+                            // does. The debounce check at the end keeps the press that opened it
+                            // from confirming it at once.
                             if (IsExiting &&
                                 (GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Pressed ||
                                 GamePad.GetState(PlayerIndex.Two).Buttons.A == ButtonState.Pressed ||
                                 GamePad.GetState(PlayerIndex.Three).Buttons.A == ButtonState.Pressed ||
                                 GamePad.GetState(PlayerIndex.Four).Buttons.A == ButtonState.Pressed ||
-                                Keyboard.GetState().IsKeyDown(Keys.Escape) ||
                                 Keyboard.GetState().IsKeyDown(Keys.LeftControl) ||
                                 Keyboard.GetState().IsKeyDown(Keys.RightControl)) && PauseInputTimer < 1)
                             {
@@ -531,9 +532,11 @@ namespace FishRacer
                                     ObjManager.Reset();
 
                                     // Movie frames are dropped from the list before their
-                                    // ContentManager unloads them.
+                                    // ContentManager unloads them, and the next clip loads from
+                                    // its first frame.
                                     Movies.Clear();
                                     MovieLoader.Unload();
+                                    loadFrame = 1;
                                     EndGameTimer = 0;
                                     EndGameTimer = 420;
                                     WinnerFishID = 0;
@@ -674,6 +677,7 @@ namespace FishRacer
                         }
                         Movies.Clear();
                         MovieLoader.Unload();
+                        loadFrame = 1;
 
 
                     }

@@ -319,10 +319,12 @@ namespace FishRacer.Tests
         {
             Texture2D[] messages = null;
             List<Texture2D> movies = null;
-            // A round with a winner, then one in which both fish die.
-            foreach (int winner in new[] { 3, 0 })
+            // A round with a winner that is abandoned while its clip loads, the same round played
+            // out, then one in which both fish die.
+            foreach (int round in new[] { 0, 1, 2 })
             {
-                if (winner == 3)
+                int winner = round < 2 ? 3 : 0;
+                if (round == 0)
                     yield return d.RaceOfTwo();
                 else
                 {
@@ -343,6 +345,16 @@ namespace FishRacer.Tests
                 d.PixelAt = new Point(640, 180);
                 yield return d.Wait(2);
                 Assert.Equal(Driver.ColourOf(messages[winner]), d.Pixel);
+                if (round == 0)
+                {
+                    // Back, then A, leaves for the menu; the next clip still loads from its start.
+                    yield return d.Until(() => movies.Count >= 10, 100, "loading the clip");
+                    yield return d.Tap(0, Buttons.Back);
+                    yield return d.Wait(31);
+                    yield return d.Tap(0, Buttons.A);
+                    Assert.Equal('M', d.Game.GameState);
+                    continue;
+                }
 
                 // The clip plays frame by frame, every 5 updates, then the menu is back.
                 yield return d.Until(() => Driver.Get<int>(d.Game, "EndGameTimer") <= 600, 1000, "playing the clip");
