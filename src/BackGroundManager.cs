@@ -18,7 +18,7 @@ namespace FishRacer
         LinkedList<GameObject> NewObjectList;
         Game1 GamePtr;
 
-        int DebriTimer;
+        int DebrisTimer;
 
         Texture2D MainMenu;
 
@@ -35,7 +35,7 @@ namespace FishRacer
 
         public void Init()
         {
-            DebriTimer = 0;
+            DebrisTimer = 0;
             Vector2 SetPos;
             SetPos.X = GamePtr.viewportRect.Center.X;
             SetPos.Y = GamePtr.viewportRect.Center.Y;
@@ -59,7 +59,7 @@ namespace FishRacer
             // can roll.
             if ( GamePtr.GameState == 'P' )
             {
-                if ( DebriTimer == 0 )
+                if ( DebrisTimer == 0 )
                 {
                     // A 1-in-1000 chance per frame once the cooldown is at zero.
                     if ( GamePtr.rand.Next( 1000 ) == 0 )
@@ -71,11 +71,11 @@ namespace FishRacer
                         // Starts two screen widths right so it scrolls in from off-screen.
                         NewObj.position.X = GamePtr.viewportRect.Width * 2;
                         BackgroundList.AddFirst( NewObj );
-                        DebriTimer = 600;
+                        DebrisTimer = 600;
                     }
                 }
                 else
-                    DebriTimer--;
+                    DebrisTimer--;
             }
 
             Vector2 ScrollSpeed = GamePtr.ObjManager.SwimSpeed;

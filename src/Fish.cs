@@ -159,13 +159,13 @@ namespace FishRacer
                     Ivec.Normalize();
                     // Base thrust is 0.4 per tick, and each carried starfish takes off 0.075. With
                     // 2 starfish, thrust is 0.25. Spikes take off another 0.1.
-                    float ff = 0.05f * (8 - Starfish * 1.5f);
+                    float thrust = 0.05f * (8 - Starfish * 1.5f);
                     if (PowerType == 2)
-                        ff -= 0.1f;
-                    velocity += Ivec * ff;
+                        thrust -= 0.1f;
+                    velocity += Ivec * thrust;
                 }
-                // Drag sets the top speed. At full thrust ff, speed levels off near
-                // 0.965*ff/0.035, about 27.6*ff. For ff = 0.4 that is about 11 pixels per tick.
+                // Drag sets the top speed. At full thrust, speed levels off near 0.965*thrust/0.035,
+                // about 27.6*thrust. For thrust = 0.4 that is about 11 pixels per tick.
                 velocity *= 0.965f;
 
                 position += velocity;
@@ -266,14 +266,14 @@ namespace FishRacer
 
                         foreach (Vector2 v in CheckPoints)
                         {
-                            Vector2 vv = tVec + v * radius;
+                            Vector2 rimPoint = tVec + v * radius;
 
                             // Rim points outside the texture are skipped, so GetData never reads
                             // out of bounds.
-                            if (vv.X > 0 && vv.Y > 0 && vv.X < b.sprite.Width && vv.Y < b.sprite.Height)
+                            if (rimPoint.X > 0 && rimPoint.Y > 0 && rimPoint.X < b.sprite.Width && rimPoint.Y < b.sprite.Height)
                             {
-                                Rectangle MYCOLLISIONSQUARE = new Rectangle((int)vv.X, (int)vv.Y, 1, 1);
-                                b.sprite.GetData<uint>(0, MYCOLLISIONSQUARE, mydata, 0, 1);
+                                Rectangle CollisionSquare = new Rectangle((int)rimPoint.X, (int)rimPoint.Y, 1, 1);
+                                b.sprite.GetData<uint>(0, CollisionSquare, mydata, 0, 1);
                                 // The mask keeps only the alpha byte, shifted high. Any texel with
                                 // alpha above zero counts as solid and kills the fish, once.
                                 if (Alive && (mydata[0] & 0xFF000000) > 0x32)
@@ -530,22 +530,22 @@ namespace FishRacer
             Vector2 tVec = Vector2.Zero;
             Vector2 dirVec = Vector2.Zero;
             float dist = 0;
-            float pow = 0;
-            float tPow = 0;
-            bool StarVal = true;
+            float halfWidthSq = 0;
+            float halfHeightSq = 0;
+            bool pullToCenter = true;
 
             foreach (GameObject o in GamePtr.ObjManager.ObjectList)
             {
                 dirVec = position - o.position;
                 dist = dirVec.LengthSquared();
                 dirVec.Normalize();
-                pow = o.sprite.Width * 0.5f;
-                pow *= pow;
-                tPow = o.sprite.Height * 0.5f;
-                tPow *= tPow;
+                halfWidthSq = o.sprite.Width * 0.5f;
+                halfWidthSq *= halfWidthSq;
+                halfHeightSq = o.sprite.Height * 0.5f;
+                halfHeightSq *= halfHeightSq;
                 if (o.radius == 0)
                 {
-                    dirVec *= (pow + tPow + 50000) / dist;
+                    dirVec *= (halfWidthSq + halfHeightSq + 50000) / dist;
                     if (dirVec.LengthSquared() > 1)
                         tVec += dirVec;
                 }
@@ -553,7 +553,7 @@ namespace FishRacer
                 // to a tenth.
                 if (o.radius == 15)//barnacle DEADEND
                 {
-                    dirVec *= (pow + tPow + 40000) / dist;
+                    dirVec *= (halfWidthSq + halfHeightSq + 40000) / dist;
                     if (dirVec.LengthSquared() > 1)
                         tVec += dirVec * 0.1f;
                 }
@@ -564,9 +564,9 @@ namespace FishRacer
                     if (PowerType == 0)
                     {
                         if (dist < 200000)
-                            StarVal = false;
+                            pullToCenter = false;
 
-                        dirVec *= (pow + tPow + 100000000) / dist;
+                        dirVec *= (halfWidthSq + halfHeightSq + 100000000) / dist;
                         if (dirVec.LengthSquared() > 1)
                         {
                             dirVec.Normalize();
@@ -583,37 +583,37 @@ namespace FishRacer
                 {
                     if (f != this)
                     {
-                        float popo = 0;
+                        float repel = 0;
                         // Powered rivals repel this fish. Spikes repel the most.
                         switch (f.PowerType)
                         {
                             case 1:
-                                popo = 10000;//BIG FISH
+                                repel = 10000;//BIG FISH
                                 break;
                             case 2:
-                                popo = 500000f;//SPIKES
+                                repel = 500000f;//SPIKES
                                 break;
                             case 3:
-                                popo = 50000f;//TIME BOMB
+                                repel = 50000f;//TIME BOMB
                                 break;
                         }
 
-                        if (popo > 0)
+                        if (repel > 0)
                         {
                             dirVec = position - f.position;
                             dist = dirVec.LengthSquared();
                             dirVec.Normalize();
-                            dirVec *= (f.radius * f.radius + popo) / dist;
+                            dirVec *= (f.radius * f.radius + repel) / dist;
                             if (dirVec.LengthSquared() > 1)
                                 tVec += dirVec;
                         }
-                        else if (popo < 500000)
+                        else if (repel < 500000)
                         {
                             // A fish holding power 1 to 3 chases unpowered rivals and stops
                             // centering.
                             if (PowerType > 0 && PowerType < 4)
                             {
-                                StarVal = false;
+                                pullToCenter = false;
                                 
                                 dirVec = position - f.position;
                                 dist = dirVec.LengthSquared();
@@ -631,7 +631,7 @@ namespace FishRacer
                 }
             }
 
-            if (StarVal)
+            if (pullToCenter)
             {
                 // Pulls toward the middle at 1% of the offset. The pull only applies beyond 100
                 // pixels.

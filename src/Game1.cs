@@ -945,8 +945,8 @@ namespace FishRacer
                                 // cursor's rotation is cleared.
                                 if (fish.PlayerID == 9999)
                                 {
-                                    Vector2 differnece = fish.position - PlayerCursors[i].position;
-                                    if (differnece.Length() < fish.radius)
+                                    Vector2 difference = fish.position - PlayerCursors[i].position;
+                                    if (difference.Length() < fish.radius)
                                     {
                                         // Claiming hides the cursor (radius 1), gives the fish
                                         // this pad's index as its PlayerID, and counts one more
@@ -1053,11 +1053,11 @@ namespace FishRacer
                         // does not end.
                         while (NumAIs > 0) //randomly assign fish until all are activated
                         {
-                            int rand1 = rand.Next(8);
-                            if (ObjManager.PlayerList[rand1].PlayerID == 9999)
+                            int slot = rand.Next(8);
+                            if (ObjManager.PlayerList[slot].PlayerID == 9999)
                             {
                                 --NumAIs;
-                                ObjManager.PlayerList[rand1].PlayerID = PlayerNum; //set AI id to cause input to be skipped later
+                                ObjManager.PlayerList[slot].PlayerID = PlayerNum; //set AI id to cause input to be skipped later
                                 PlayerNum += 1;
                             }
                         }

@@ -81,9 +81,9 @@ namespace FishRacer
 
                             // Plays one of six attack sounds; variant 4 plays at full volume and
                             // the rest at 0.8.
-                            int rand = GamePtr.rand.Next( 6 );
-                            SoundEffect Sound = GamePtr.Content.Load<SoundEffect>( "Sounds\\StarAttack_" + rand );
-                            if ( rand != 4 )
+                            int variant = GamePtr.rand.Next( 6 );
+                            SoundEffect Sound = GamePtr.Content.Load<SoundEffect>( "Sounds\\StarAttack_" + variant );
+                            if ( variant != 4 )
                                 Sound.Play( 0.8f, 0f, 0f );
                             else
                                 Sound.Play();
