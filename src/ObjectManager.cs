@@ -420,12 +420,10 @@ namespace FishRacer
         {
 
             GameObject Object1 = null;
-            int something = GamePtr.rand.Next(3);
-            switch (something)
+            switch (GamePtr.rand.Next(3))
             {
                 case 0:
-                    something = GamePtr.rand.Next(4);
-                    switch (something)
+                    switch (GamePtr.rand.Next(4))
                     {
                         case 0:
                             /// Mega Boat
@@ -457,8 +455,7 @@ namespace FishRacer
                     // The bound grows as the swim speed grows. At -2 it is Next(5), so only 4
                     // falls to the default table. At -10 it is Next(9), so five of nine rolls go
                     // to the default table.
-                    something = GamePtr.rand.Next(4 - (int)(SwimSpeed.X * 0.5f));
-                    switch (something)
+                    switch (GamePtr.rand.Next(4 - (int)(SwimSpeed.X * 0.5f)))
                     {
                         case 0:
                             Object1 = new Barrel(GamePtr);
@@ -487,8 +484,7 @@ namespace FishRacer
                             Object1.rotation = (float)Math.PI/2.0f;
                             break;
                         default:
-                            something = GamePtr.rand.Next(5);
-                            switch (something)
+                            switch (GamePtr.rand.Next(5))
                             {
                                 case 0:
                                     Object1 = new GameObject(ObjectSprites[4]);
@@ -528,8 +524,7 @@ namespace FishRacer
                     // At -2 this is Next(8), giving only the plain seabed sprites 0 to 7. The
                     // default table of special seabed objects is reached only once the speed
                     // passes -2.
-                    something = GamePtr.rand.Next(7 - (int)(SwimSpeed.X * 0.5f));
-                    switch (something)
+                    switch (GamePtr.rand.Next(7 - (int)(SwimSpeed.X * 0.5f)))
                     {
                         case 0:
                             Object1 = new GameObject(ObjectSprites[8]);
@@ -564,8 +559,7 @@ namespace FishRacer
                             Object1.position = new Vector2(GamePtr.viewportRect.Right + 200, GamePtr.viewportRect.Bottom - (Object1.center.Y + 25));
                             break;
                         default:
-                            something = GamePtr.rand.Next(4);
-                            switch (something)
+                            switch (GamePtr.rand.Next(4))
                             {
                                     
                                 case 0:
