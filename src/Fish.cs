@@ -455,7 +455,7 @@ namespace FishRacer
                         GamePtr.ObjManager.AddObject(new Bubble(GamePtr, position, new Vector2(GamePtr.rand.Next(200) * 0.1f - 10, GamePtr.rand.Next(200) * 0.1f - 10)));
 
                     Explosion tEffect = new Explosion(GamePtr.Content.Load<Texture2D>("Sprites\\ripple"));
-                    tEffect.position = new Vector2(position.X, position.Y);
+                    tEffect.position = position;
                     GamePtr.BackGndManager.AddObject(tEffect);
 
                     SoundEffect s = GamePtr.Content.Load<SoundEffect>("Sounds\\bomb_explode");

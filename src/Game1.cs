@@ -202,7 +202,7 @@ namespace FishRacer
             EndTrialMsg.position.X += titlesafeRect.Center.X;
             // The trial message centre is placed a quarter of the way down the safe area plus half
             // the sprite height.
-            EndTrialMsg.position.Y += (float)(titlesafeRect.Bottom * 0.25f) + EndTrialMsg.center.Y;
+            EndTrialMsg.position.Y += titlesafeRect.Bottom * 0.25f + EndTrialMsg.center.Y;
 
             font = Content.Load<SpriteFont>("Fonts\\GameFont");
 
@@ -537,7 +537,6 @@ namespace FishRacer
                                     Movies.Clear();
                                     MovieLoader.Unload();
                                     loadFrame = 1;
-                                    EndGameTimer = 0;
                                     EndGameTimer = 420;
                                     WinnerFishID = 0;
                                     Vector2 Position = new Vector2(300, 300);
@@ -1270,9 +1269,7 @@ namespace FishRacer
                             // Movies is cleared before the unload so no list entry still refers to
                             // a disposed texture.
                             MovieLoader.Unload();
-                            // The second assignment is the one that counts. 420 is the countdown
-                            // the 'I' state uses before play starts.
-                            EndGameTimer = 0;
+                            // 420 is the countdown the 'I' state uses before play starts.
                             EndGameTimer = 420;
                             WinnerFishID = 0;
                             // Cursors are restored to their starting row of 300,300 plus 100 px

@@ -232,7 +232,7 @@ namespace FishRacer
                 {
                     // Goes through AddObject, not ObjectList, because spawning must be queued
                     // while ObjectList may be enumerated.
-                    GamePtr.ObjManager.AddObject(new Bubble(GamePtr,
+                    AddObject(new Bubble(GamePtr,
                         new Vector2(GamePtr.rand.Next(GamePtr.viewportRect.Width), GamePtr.viewportRect.Height + 50),
                         new Vector2(GamePtr.rand.Next(80) * 0.1f - 4.0f, GamePtr.rand.Next(80) * 0.1f - 4.0f)));
                 }
@@ -468,7 +468,7 @@ namespace FishRacer
                             // The roll gives an angle in radians from 0 to just under 2π, which
                             // becomes a random drift direction.
                             float Roll = GamePtr.rand.Next(6283) * 0.001f;
-                            Object1.velocity = new Vector2((float)Math.Cos((double)Roll), (float)Math.Sin((double)Roll)) * 0.5f;
+                            Object1.velocity = new Vector2((float)Math.Cos(Roll), (float)Math.Sin(Roll)) * 0.5f;
                             break;
                         case 2:
                             // Jellyfish
@@ -480,7 +480,7 @@ namespace FishRacer
                             Object1 = new AnimatedObject(GamePtr, SeaWeed1Sprites, 12);
                             Object1.position = new Vector2(GamePtr.viewportRect.Right + 200, GamePtr.rand.Next(GamePtr.viewportRect.Height - 100) + 50);
                             Roll = GamePtr.rand.Next(6283) * 0.001f;
-                            Object1.velocity = new Vector2((float)Math.Cos((double)Roll), (float)Math.Sin((double)Roll)) * 0.25f;
+                            Object1.velocity = new Vector2((float)Math.Cos(Roll), (float)Math.Sin(Roll)) * 0.25f;
                             Object1.rotation = (float)Math.PI/2.0f;
                             break;
                         default:
