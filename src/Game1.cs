@@ -589,7 +589,7 @@ namespace FishRacer
                             // The splash countdown starts at 540 from Init. The first image shows
                             // for 180 ticks, then at 360 the splash screen and at 180 the icon
                             // with music, 3 seconds each at 60 updates per second.
-                            if (EndGameTimer == 120 * 3)
+                            if (EndGameTimer == 360)
                             {
                                 SplashScreen = Content.Load<Texture2D>("Sprites\\splash screen");
                             }
@@ -732,7 +732,7 @@ namespace FishRacer
                         {
                             // From 600 down, the armed movie is drawn scaled 2x. Above that, while
                             // frames are still streaming, the winner message shows.
-                            if (EndGameTimer <= 120 * 5)
+                            if (EndGameTimer <= 600)
                             {
                                 spriteBatch.Draw(MovieFrame.Current, Vector2.Zero, null, Color.White, 0, Vector2.Zero, 2.0f, SpriteEffects.None, 0.99f);
                             }
@@ -1092,7 +1092,7 @@ namespace FishRacer
                 }
                 else
                 {
-                    EndGameTimer = 120 * 1;
+                    EndGameTimer = 120;
                     GameState = 'P';
                 }
             }
@@ -1184,7 +1184,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\ninjafish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 120 * 5;
+                                    EndGameTimer = 600;
                                 break;
                             case 2:
                                 if (loadFrame < 65)
@@ -1193,7 +1193,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\lady fish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 120 * 5;
+                                    EndGameTimer = 600;
                                 break;
                             case 3:
                                 if (loadFrame < 51)
@@ -1202,7 +1202,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\Jasonfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 120 * 5;
+                                    EndGameTimer = 600;
                                 break;
                             case 4:
                                 if (loadFrame < 80)
@@ -1211,7 +1211,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\flyingfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 120 * 5;
+                                    EndGameTimer = 600;
                                 break;
                             case 5:
                                 if (loadFrame < 53)
@@ -1220,7 +1220,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\clownfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 120 * 5;
+                                    EndGameTimer = 600;
                                 break;
                             case 6:
                                 if (loadFrame < 61)
@@ -1229,7 +1229,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\catfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 120 * 5;
+                                    EndGameTimer = 600;
                                 break;
                             case 7:
                                 if (loadFrame < 60)
@@ -1238,7 +1238,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\piratefish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 120 * 5;
+                                    EndGameTimer = 600;
                                 break;
                             case 8:
                                 if (loadFrame < 59)
@@ -1247,7 +1247,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\babyfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 120 * 5;
+                                    EndGameTimer = 600;
                                 break;
                         }
                     }
@@ -1296,7 +1296,7 @@ namespace FishRacer
                 // At exactly 600 the clip is armed. loadFrame is reset for the next round, the
                 // playfield is reset behind the movie, and the enumerator is rebuilt. Draw starts
                 // reading MovieFrame.Current from 600 down.
-                if (EndGameTimer == 120 * 5)
+                if (EndGameTimer == 600)
                 {
                     loadFrame = 1;
                     ObjManager.Reset();

@@ -10,9 +10,8 @@ namespace FishRacer
         {
             SpriteTimer = 0;
             SpriteFrames = spriteFrames;
-            // The start frame is drawn from 0 to 23 regardless of spriteFrames, so the array needs
-            // at least 24 entries.
-            CurrentSprite = gamePtr.rand.Next( 24 );
+            // Starts on a random frame so identical objects don't animate in lockstep.
+            CurrentSprite = gamePtr.rand.Next( SpriteFrames );
             Sprites = SpriteArray;
             position = Vector2.Zero;
             spin = 0;
