@@ -35,7 +35,7 @@ namespace FishRacer
 
         public Rectangle viewportRect, titlesafeRect;
 
-        private int EndGameTimer;
+        private int StateTimer;
         private int WinnerFishID;
 
         public List<Vector2> PlayerInput;
@@ -333,7 +333,7 @@ namespace FishRacer
             PauseInputTimer = 0;
             rand = new System.Random();
             // 540 is the splash countdown, not the pre-round countdown; see the splash branch.
-            EndGameTimer = 540;
+            StateTimer = 540;
             WinnerFishID = 0;
             PauseGame = false;
             FlipY = new Vector2(1, -1);
@@ -537,7 +537,7 @@ namespace FishRacer
                                     Movies.Clear();
                                     MovieLoader.Unload();
                                     loadFrame = 1;
-                                    EndGameTimer = 420;
+                                    StateTimer = 420;
                                     WinnerFishID = 0;
                                     Vector2 Position = new Vector2(300, 300);
                                     for (int i = 0; i < 4; ++i)
@@ -581,19 +581,19 @@ namespace FishRacer
                             GamePad.GetState(PlayerIndex.Three).Buttons.X == ButtonState.Pressed ||
                             GamePad.GetState(PlayerIndex.Four).Buttons.X == ButtonState.Pressed ||
                             Keyboard.GetState().IsKeyDown(Keys.RightShift))
-                            EndGameTimer = 0;
+                            StateTimer = 0;
 
-                        if (EndGameTimer > 0)
+                        if (StateTimer > 0)
                         {
-                            EndGameTimer -= 1;
+                            StateTimer -= 1;
                             // The splash countdown starts at 540 from Init. The first image shows
                             // for 180 ticks, then at 360 the splash screen and at 180 the icon
                             // with music, 3 seconds each at 60 updates per second.
-                            if (EndGameTimer == 360)
+                            if (StateTimer == 360)
                             {
                                 SplashScreen = Content.Load<Texture2D>("Sprites\\splash screen");
                             }
-                            else if (EndGameTimer == 180)
+                            else if (StateTimer == 180)
                             {
                                 SplashScreen = Content.Load<Texture2D>("Sprites\\icon");
                                 MediaPlayer.Play(Music);
@@ -604,7 +604,7 @@ namespace FishRacer
                         {
                             GameState = 'M';
 
-                            EndGameTimer = 420;
+                            StateTimer = 420;
                             // Music is started here only if the skip bypassed the tick at 180.
                             if (MediaPlayer.State != MediaState.Playing)
                                 MediaPlayer.Play(Music);
@@ -664,7 +664,7 @@ namespace FishRacer
                         MediaPlayer.Play(Music);
                         MediaPlayer.IsRepeating = true;
                         PlayersReady = 0;
-                        EndGameTimer = 420;
+                        StateTimer = 420;
                         WinnerFishID = 0;
                         Vector2 Position = new Vector2(300, 300);
                         for (int i = 0; i < 4; ++i)
@@ -732,7 +732,7 @@ namespace FishRacer
                         {
                             // From 600 down, the armed movie is drawn scaled 2x. Above that, while
                             // frames are still streaming, the winner message shows.
-                            if (EndGameTimer <= 600)
+                            if (StateTimer <= 600)
                             {
                                 spriteBatch.Draw(MovieFrame.Current, Vector2.Zero, null, Color.White, 0, Vector2.Zero, 2.0f, SpriteEffects.None, 0.99f);
                             }
@@ -1086,13 +1086,13 @@ namespace FishRacer
             {
                 // 'I' is a countdown before play. It starts from 420 (7 seconds at 60 updates per
                 // second), set when returning to the menu or leaving the splash.
-                if (EndGameTimer > 0)
+                if (StateTimer > 0)
                 {
-                    EndGameTimer -= 1;
+                    StateTimer -= 1;
                 }
                 else
                 {
-                    EndGameTimer = 120;
+                    StateTimer = 120;
                     GameState = 'P';
                 }
             }
@@ -1120,9 +1120,9 @@ namespace FishRacer
                 // can still turn a win into a draw.
                 if (AlivePlayers < 2)
                 {
-                    if (EndGameTimer > 0)
+                    if (StateTimer > 0)
                     {
-                        EndGameTimer -= 1;
+                        StateTimer -= 1;
                     }
                     else
                     {
@@ -1130,7 +1130,7 @@ namespace FishRacer
                         WinnerFishID = AlivePlayerID;
                         // 1500 ticks is the total budget for streaming the winner's clip and then
                         // showing it; see the 'E' branch.
-                        EndGameTimer = 1500;
+                        StateTimer = 1500;
                         GameState = 'E';
                         if (WinnerFishID > 0)
                         {
@@ -1151,15 +1151,15 @@ namespace FishRacer
 
                 // The decrement comes before every check below. So the tick that reaches 600 runs
                 // both the loading switch and the playback setup further down in the same update.
-                EndGameTimer -= 1;
+                StateTimer -= 1;
 
                 // The end sequence runs on one countdown that starts at 1500. While it is 600 or
                 // above, one movie frame loads every 5 updates. Once the winner's frames are all
                 // in, the timer jumps straight to 600. The 900 ticks from 1500 to 600 allow 180
                 // loads, more than the largest clip needs (79 frames for case 4).
-                if (EndGameTimer >= 600) //manage movies now
+                if (StateTimer >= 600) //manage movies now
                 {
-                    if (EndGameTimer % 5 == 0)
+                    if (StateTimer % 5 == 0)
                     {
                         switch (WinnerFishID)
                         {
@@ -1167,8 +1167,8 @@ namespace FishRacer
                             // front. Clamping to 780 leaves 180 ticks (3 seconds at 60 updates per
                             // second) of end message before playback.
                             case 0:
-                                if (EndGameTimer > 780)
-                                    EndGameTimer = 780;
+                                if (StateTimer > 780)
+                                    StateTimer = 780;
                                 break;
                             case 1:
                                 // loadFrame starts at 1 and is raised before use, so this case
@@ -1184,7 +1184,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\ninjafish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 600;
+                                    StateTimer = 600;
                                 break;
                             case 2:
                                 if (loadFrame < 65)
@@ -1193,7 +1193,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\lady fish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 600;
+                                    StateTimer = 600;
                                 break;
                             case 3:
                                 if (loadFrame < 51)
@@ -1202,7 +1202,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\Jasonfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 600;
+                                    StateTimer = 600;
                                 break;
                             case 4:
                                 if (loadFrame < 80)
@@ -1211,7 +1211,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\flyingfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 600;
+                                    StateTimer = 600;
                                 break;
                             case 5:
                                 if (loadFrame < 53)
@@ -1220,7 +1220,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\clownfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 600;
+                                    StateTimer = 600;
                                 break;
                             case 6:
                                 if (loadFrame < 61)
@@ -1229,7 +1229,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\catfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 600;
+                                    StateTimer = 600;
                                 break;
                             case 7:
                                 if (loadFrame < 60)
@@ -1238,7 +1238,7 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\piratefish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 600;
+                                    StateTimer = 600;
                                 break;
                             case 8:
                                 if (loadFrame < 59)
@@ -1247,18 +1247,18 @@ namespace FishRacer
                                     Movies.Add(MovieLoader.Load<Texture2D>("Movies\\babyfish00" + loadFrame));
                                 }
                                 else
-                                    EndGameTimer = 600;
+                                    StateTimer = 600;
                                 break;
                         }
                     }
                 }
-                else if (EndGameTimer > 0) //playing movies
+                else if (StateTimer > 0) //playing movies
                 {
 
                     // One movie frame per 5 updates is 12 frames per second at 60 updates per
                     // second. An 80-frame clip takes 400 ticks, so it finishes before the
                     // countdown reaches 0.
-                    if (EndGameTimer % 5 == 0)
+                    if (StateTimer % 5 == 0)
                     {
                         // A false MoveNext means the clip has ended. The round then returns to the
                         // menu with the same reset as quitting a round, and the movie textures are
@@ -1270,7 +1270,7 @@ namespace FishRacer
                             // a disposed texture.
                             MovieLoader.Unload();
                             // 420 is the countdown the 'I' state uses before play starts.
-                            EndGameTimer = 420;
+                            StateTimer = 420;
                             WinnerFishID = 0;
                             // Cursors are restored to their starting row of 300,300 plus 100 px
                             // each. Radius 0 marks a cursor as free to pick a fish again.
@@ -1296,7 +1296,7 @@ namespace FishRacer
                 // At exactly 600 the clip is armed. loadFrame is reset for the next round, the
                 // playfield is reset behind the movie, and the enumerator is rebuilt. Draw starts
                 // reading MovieFrame.Current from 600 down.
-                if (EndGameTimer == 600)
+                if (StateTimer == 600)
                 {
                     loadFrame = 1;
                     ObjManager.Reset();
@@ -1356,7 +1356,7 @@ namespace FishRacer
                 }
 
                 // For a draw this fires 80 ticks after playback begins at 600.
-                if ((EndGameTimer == 520) && WinnerFishID == 0)
+                if ((StateTimer == 520) && WinnerFishID == 0)
                 {
                     SoundEffect effect = Content.Load<SoundEffect>("Movies\\EVERYBODY WINS");
                     effect.Play();

@@ -357,7 +357,7 @@ namespace FishRacer.Tests
                 }
 
                 // The clip plays frame by frame, every 5 updates, then the menu is back.
-                yield return d.Until(() => Driver.Get<int>(d.Game, "EndGameTimer") <= 600, 1000, "playing the clip");
+                yield return d.Until(() => Driver.Get<int>(d.Game, "StateTimer") <= 600, 1000, "playing the clip");
                 Assert.Equal(winner == 3 ? 50 : 41, movies.Count);
                 d.PixelAt = new Point(640, 600);
                 List<Color> frames = movies.Select(Driver.ColourOf).ToList();
